@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Runtime.InteropServices;
+
+
+namespace CSMenu_IconIndexer
+{
+    public class LocalizationString
+    {
+        private const uint LOAD_LIBRARY_AS_DATAFILE = 0x00000002;
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
+        private static extern IntPtr LoadLibraryEx(string lpFileName, IntPtr hFile, uint dwFlags);
+
+        [DllImport("User32.dll", CharSet = CharSet.Auto)]
+        static extern int LoadString(IntPtr hInstance, int uID, System.Text.StringBuilder lpBuffer, int nBufferMax);
+
+
+        public static string ReturnLocalizedFileName(string sFullFileName)
+        {
+            string originalFile=sFullFileName;
+
+            string[] sFullFileNameSplit = sFullFileName.Split(',');
+            // A comma in the input redirects the lookup to the folder's LocalizedResourceName
+            // entry.
+            if (sFullFileNameSplit.Length > 1)
+            {
+                sFullFileName = sFullFileNameSplit[0] + "\\LocalizedResourceName";
+            }
+            string sPath = "";
+            string sFileName="";
+            int nIndex;
+            for (nIndex = sFullFileName.Length - 1; nIndex >= 0; nIndex--)
+            {
+                if (sFullFileName[nIndex] == '\\')
+                    break;
+                sFileName = sFullFileName[nIndex]+sFileName;
+            }
+            // Trimming stops at the last backslash, since sFileName never contains one, so sPath
+            // keeps that backslash.
+            sPath = sFullFileName.TrimEnd(sFileName.ToCharArray());
+            //Got the file path, now got the file name
+
+            if (!System.IO.File.Exists(sPath + "\\desktop.ini"))
+                return "";
+
+
+            System.IO.TextReader tr = new System.IO.StreamReader(sPath + "\\desktop.ini");
+            string sLine = "";
+            while (!sLine.StartsWith(sFileName))
+            {
+                sLine = tr.ReadLine();
+                if (sLine == null)
+                {
+                    tr.Close();
+                    return "";
+                }
+            }
+            tr.Close();
+            // Drops the name plus "=@", so "a.lnk=@x.dll,-21" leaves "x.dll,-21", and the id
+            // becomes 21.
+            sLine = sLine.Remove(0, sFileName.Length + 2);
+            string[] result = sLine.Split(',');
+            result[1] = result[1].TrimStart('-');
+            if (result[0].StartsWith("%"))
+            {
+                char current='T' ;
+                string varName = "%";
+                int index = 1;
+                while(current!='%')
+                {
+                    current = result[0][index];
+                    varName += current;
+                    index++;
+                }
+                // Only the first %VAR% is expanded, and the result is upper-cased.
+                result[0] = result[0].ToUpper().Replace(varName.ToUpper(), Environment.ExpandEnvironmentVariables(varName));
+            }
+
+            // LoadString truncates strings longer than this buffer.
+            int expand = 255;
+
+            // Loaded as a data file only to read string resources from it.
+            IntPtr lib = LoadLibraryEx(result[0], IntPtr.Zero, LOAD_LIBRARY_AS_DATAFILE);
+            StringBuilder sb = new StringBuilder(expand);
+            LoadString(lib,Convert.ToInt32(result[1]), sb, expand);
+            string sReturned = sb.ToString();
+
+            return sReturned;
+        }
+    }
+}
