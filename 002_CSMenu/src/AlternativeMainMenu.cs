@@ -275,9 +275,10 @@ namespace CSMenu
         {
             try
             {
-                Image imgArrow = Image.FromFile("graphics\\alternative_menu\\arrow.gif");
+                Image imgArrow = Image.FromFile("graphics/alternative_menu/arrow.gif");
                 DirectoryInfo diCurrentDirectory = new DirectoryInfo(Application.StartupPath);
-                fiCurrentDirectoriesFiles = diCurrentDirectory.GetFiles("settings_files\\alternative_main_menu\\*.ini");
+                fiCurrentDirectoriesFiles = diCurrentDirectory.GetFiles("settings_files/alternative_main_menu/*.ini");
+                Array.Sort(fiCurrentDirectoriesFiles, (a, b) => string.Compare(a.Name, b.Name, StringComparison.OrdinalIgnoreCase));
                 lblMenuItem = new Label[fiCurrentDirectoriesFiles.Length];
                 imgArrowsByMenus = new PictureBox[fiCurrentDirectoriesFiles.Length];
                 for (int nMenuItem = 0; nMenuItem < fiCurrentDirectoriesFiles.Length; nMenuItem++)
@@ -316,7 +317,7 @@ namespace CSMenu
                     imgArrowsByMenus[nMenuItem].Left = this.Width - 50;
                     lblMenuItem[nMenuItem].AutoSize = false;
                     imgArrowsByMenus[nMenuItem].Top = ((lblMenuItem[nMenuItem].Height / 2) - (imgArrowsByMenus[nMenuItem].Height / 2)) + lblMenuItem[nMenuItem].Top;
-                    if (lblMenuItem[nMenuItem].Text != "Breaker")
+                    if (sLineArray[0] != "Breaker")
                     {
                         // Targets ending in .exe or .lnk have no submenu, so no arrow is shown and
                         // hovering over them only closes any open submenu.
@@ -447,6 +448,7 @@ namespace CSMenu
                 lblMenuItem[nCount].Image = null;
             }
             Label myLabel = (Label)sender;
+            nCurrentItemSelected = Convert.ToInt32(myLabel.Tag);
             myLabel.Image = pictureBox1.Image;
             myLabel.ImageAlign = ContentAlignment.MiddleLeft;
             this.BringToFront();
@@ -456,7 +458,7 @@ namespace CSMenu
         {
             if (!bFrmNextMenuIsOpen)
             {
-                // nCurrentItemSelected is never assigned in the code shown, so it stays 0.
+                // LblEnter recorded the row the pointer is leaving.
                 if (nCurrentItemSelected >= 0)
                 {
                     lblMenuItem[nCurrentItemSelected].Image = null;
@@ -645,6 +647,8 @@ namespace CSMenu
             this.Text = "AlternativeMainMenu";
             this.TransparencyKey = System.Drawing.Color.White;
             this.Load += new System.EventHandler(this.Form1_Load);
+            this.Click += new System.EventHandler(this.Form1_Click);
+            this.DoubleClick += new System.EventHandler(this.Form1_DoubleClick);
             this.Resize += new System.EventHandler(this.AlternativeMainMenu_Resize);
             this.panel1.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();

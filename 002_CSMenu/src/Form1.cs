@@ -214,7 +214,7 @@ namespace CSMenu
             else
             {
                 label3.Font = new Font(sSettings[14], Convert.ToInt32(sSettings[23]));
-                pictureBox2.Image = Image.FromFile("graphics\\main_menu_icons\\Shut Down.ico");
+                pictureBox2.Image = Image.FromFile("graphics/main_menu_icons/Shut Down.ico");
                 pictureBox2.SizeMode = PictureBoxSizeMode.CenterImage;
                 label3.Text = sSettings[20];
                 label3.MouseEnter += new EventHandler(LblEnter);
@@ -384,9 +384,10 @@ namespace CSMenu
         {
             try
             {
-                Image imgArrow = Image.FromFile("graphics\\arrow.gif");
+                Image imgArrow = Image.FromFile("graphics/arrow.gif");
                 System.IO.DirectoryInfo dir = new System.IO.DirectoryInfo(Application.StartupPath);
-                fiCurrentDirectoriesFiles = dir.GetFiles("settings_files\\main_menu\\*.ini");
+                fiCurrentDirectoriesFiles = dir.GetFiles("settings_files/main_menu/*.ini");
+                Array.Sort(fiCurrentDirectoriesFiles, (a, b) => string.Compare(a.Name, b.Name, StringComparison.OrdinalIgnoreCase));
                 lblMenuItem = new Label[fiCurrentDirectoriesFiles.Length];
                 imgIcons = new PictureBox[fiCurrentDirectoriesFiles.Length];
                 imgArrowsByMenus = new PictureBox[fiCurrentDirectoriesFiles.Length];
@@ -436,26 +437,26 @@ namespace CSMenu
                     imgIcons[I].Height = lblMenuItem[I].Height;
                     imgIcons[I].SizeMode = PictureBoxSizeMode.CenterImage;
 
-                    if (System.IO.File.Exists("graphics\\main_menu_icons\\" + lblMenuItem[I].Text + ".ico"))
+                    if (System.IO.File.Exists("graphics/main_menu_icons/" + lblMenuItem[I].Text + ".ico"))
                     {
-                        imgIcons[I].Image = Image.FromFile("graphics\\main_menu_icons\\" + lblMenuItem[I].Text + ".ico");
+                        imgIcons[I].Image = Image.FromFile("graphics/main_menu_icons/" + lblMenuItem[I].Text + ".ico");
                     }
                     else
                     {
                         // Re-reads the whole first line, so sLine becomes "Name|target" rather
-                        // than the target alone. The .EXE/.LNK tests therefore look at the end of
-                        // the full line.
+                        // than the target alone. The .EXE/.LNK tests look at the end of the full
+                        // line, and the icon comes from the target part.
                         tr = new System.IO.StreamReader(fiCurrentDirectoriesFiles[I].FullName);
                         sLine = tr.ReadLine();
                         tr.Close();
 
                         if (sLine.ToUpper().EndsWith(".EXE"))
                         {
-                            imgIcons[I].Image = System.Drawing.Icon.ExtractAssociatedIcon(sLine).ToBitmap();
+                            imgIcons[I].Image = System.Drawing.Icon.ExtractAssociatedIcon(sLine.Split('|')[1]).ToBitmap();
                         }
                         else
                         {
-                            imgIcons[I].Image = Image.FromFile("graphics\\generic.gif");
+                            imgIcons[I].Image = Image.FromFile("graphics/generic.gif");
                              
                         }
                     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
@@ -166,8 +167,8 @@ namespace CSMenu
             bFolderSelected = true;
             // Relative paths resolve against the working directory, so these loads throw if the
             // process starts elsewhere.
-            Image folderIcon = Image.FromFile("graphics\\menu_folder.ico");
-            Image arrowIcon = Image.FromFile("graphics\\arrow.gif");
+            Image folderIcon = Image.FromFile("graphics/menu_folder.ico");
+            Image arrowIcon = Image.FromFile("graphics/arrow.gif");
             int nWidth = Convert.ToInt32(sSettings[15]);
             int nIconSize = Convert.ToInt32(sSettings[16]);
             // Math.Round rounds halves to even, so 9.6 gives 10 but 8.5 gives 8.
@@ -258,13 +259,13 @@ namespace CSMenu
                 this.Controls.Add(imgArrowsByFolders[i]);
                 imgArrowsByFolders[i].BringToFront();
 
-                // Takes the text after the last backslash, ignoring trailing ones. Example:
+                // Takes the text after the last separator, ignoring trailing ones. Example:
                 // C:\Menu\Games\ gives Games.
                 fixPath = folderList[i];
-                fixPath = fixPath.TrimEnd('\\');
+                fixPath = fixPath.TrimEnd(Path.DirectorySeparatorChar);
                 for (int k = (fixPath.Length - 1); k >= 0; k--)
                 {
-                    if (fixPath[k] == '\\')
+                    if (fixPath[k] == Path.DirectorySeparatorChar)
                     {
                         break;
                     }
@@ -348,11 +349,11 @@ namespace CSMenu
                 lblItems[i] = new Label();
                 string fileListNodir = fileList[i];
                 string fileListNodirONLY = "";
-                // Keeps the text after the last backslash, e.g. C:\Menu\Notepad.lnk gives
+                // Keeps the text after the last separator, e.g. C:\Menu\Notepad.lnk gives
                 // Notepad.lnk.
                 for (int k = (fileListNodir.Length - 1); k > 0; k--)
                 {
-                    if (fileListNodir[k] == '\\')
+                    if (fileListNodir[k] == Path.DirectorySeparatorChar)
                     {
                         break;
                     }
@@ -414,14 +415,14 @@ namespace CSMenu
                 }
                 // Lookup order is a configured icon, then ICONS\<name>.ico for shortcuts, then the
                 // cached bitmap, then extraction.
-                if (fileList[i].ToUpper().EndsWith(".LNK") && File.Exists("ICONS\\" + fileListNodir + ".ico") && !bGotTheIcon)
+                if (fileList[i].ToUpper().EndsWith(".LNK") && File.Exists("ICONS/" + fileListNodir + ".ico") && !bGotTheIcon)
                 {
-                    imgItems[i].Image = Image.FromFile("ICONS\\" + fileListNodir + ".ico");
+                    imgItems[i].Image = Image.FromFile("ICONS/" + fileListNodir + ".ico");
                     bGotTheIcon = true;
                 }
-                else if (File.Exists("graphics\\cached_icons\\" + fileListNodir + ".bmp") && !bGotTheIcon)
+                else if (File.Exists("graphics/cached_icons/" + fileListNodir + ".bmp") && !bGotTheIcon)
                 {
-                    imgItems[i].Image = Image.FromFile("graphics\\cached_icons\\" + fileListNodir + ".bmp");
+                    imgItems[i].Image = Image.FromFile("graphics/cached_icons/" + fileListNodir + ".bmp");
                     if (imgItems[i].Image.Size.Width > 16)
                     {
                         imgItems[i].SizeMode = PictureBoxSizeMode.Zoom;
@@ -450,7 +451,7 @@ namespace CSMenu
                     // bitmap instead of extracting again. Save throws if that folder is missing.
                     if (!bSpecializedIcon)
                     {
-                        imgItems[i].Image.Save("graphics\\cached_icons\\" + fileListNodir + ".bmp");
+                        imgItems[i].Image.Save("graphics/cached_icons/" + fileListNodir + ".bmp");
                     }
                 }
 
@@ -684,6 +685,32 @@ namespace CSMenu
                 // left-opening position is corrected here to end at this menu's left edge.
                 nextMenu.Left = this.Left - nextMenu.nAutoWidthSize;
             }
+        }
+
+        /// <summary>
+        /// With true, the full paths of the files in all the given folders, in file-name order and
+        /// without desktop.ini. With false, their subfolders in name order, where same-named
+        /// subfolders (case ignored) make one entry of their paths joined with ",".
+        /// </summary>
+        private string[] GetContentsofFolder(bool bFiles, string[] sFolders)
+        {
+            List<string[]> sNamesAndPaths = new List<string[]>();
+            foreach (string sFolder in sFolders)
+            {
+                DirectoryInfo di = new DirectoryInfo(sFolder);
+                FileSystemInfo[] fsContents = bFiles ? (FileSystemInfo[])di.GetFiles() : di.GetDirectories();
+                foreach (FileSystemInfo fsi in fsContents)
+                {
+                    if (bFiles && fsi.Name.Equals("desktop.ini", StringComparison.OrdinalIgnoreCase))
+                        continue;
+                    string[] sSameName = bFiles ? null : sNamesAndPaths.Find(s => s[0].Equals(fsi.Name, StringComparison.OrdinalIgnoreCase));
+                    if (sSameName != null)
+                        sSameName[1] += "," + fsi.FullName;
+                    else
+                        sNamesAndPaths.Add(new string[] { fsi.Name, fsi.FullName });
+                }
+            }
+            return sNamesAndPaths.OrderBy(s => s[0], StringComparer.OrdinalIgnoreCase).Select(s => s[1]).ToArray();
         }
 
         void nextMenu_FormClosed(object sender, FormClosedEventArgs e)

@@ -34,7 +34,7 @@ namespace CSMenu_IconIndexer
             SetupSwooshLabel();
             SetupPBArray();
             // Save needs this folder to exist; it is relative to the working directory.
-            Directory.CreateDirectory("graphics\\cached_icons");
+            Directory.CreateDirectory("graphics/cached_icons");
             ReadAndIndex();
             // Runs only after every folder is indexed, because both name lists build up during
             // indexing.
@@ -123,7 +123,7 @@ namespace CSMenu_IconIndexer
             Icon[] toRender = iconsOfFolder(topLevelDirectory);
             // Without a comma, this is the folder path plus LocalizedResourceName, which looks up
             // the folder's own entry in its desktop.ini.
-            GetLocalName(topLevelDirectory.Split(',')[0] + "\\LocalizedResourceName");
+            GetLocalName(topLevelDirectory.Split(',')[0] + Path.DirectorySeparatorChar + "LocalizedResourceName");
             for (int h = 0; h < toRender.Length; h++)
             {
                 AddNewIconToPBArray(toRender[h]);
@@ -131,7 +131,7 @@ namespace CSMenu_IconIndexer
                 
                 // The name keeps the extension, so "a.lnk" becomes "a.lnk.bmp". Same-named files
                 // in different folders overwrite each other.
-                toRender[h].ToBitmap().Save("graphics\\cached_icons\\" + files[h].Name + ".bmp");
+                toRender[h].ToBitmap().Save("graphics/cached_icons/" + files[h].Name + ".bmp");
                 // Text up to the first dot, so "My.App.lnk" shows as "My".
                 currentItemName = files[h].Name.Split('.')[0];
                 GetLocalName(files[h].FullName);
@@ -143,7 +143,7 @@ namespace CSMenu_IconIndexer
 
         private void ReadAndIndex()
         {
-            TextReader tr = new StreamReader("settings_files\\main_menu\\1programs.ini");
+            TextReader tr = new StreamReader("settings_files/main_menu/1programs.ini");
             string results = tr.ReadToEnd();
             tr.Close();
             // The file must contain a '|'. The text after the first one is a comma-separated
@@ -244,7 +244,7 @@ namespace CSMenu_IconIndexer
             if (westring != "")
             {
                 sLocalString += westring+"|";
-                sNormalString += fileName.Replace(@"\LocalizedResourceName","")+"|";
+                sNormalString += fileName.Replace(Path.DirectorySeparatorChar + "LocalizedResourceName","")+"|";
             }
         }
 
@@ -252,10 +252,10 @@ namespace CSMenu_IconIndexer
         {
             sLocalString = sLocalString.TrimEnd('|');
             sNormalString = sNormalString.TrimEnd('|');
-            TextWriter tw = new StreamWriter("settings_files\\locals.inf");
+            TextWriter tw = new StreamWriter("settings_files/locals.inf");
             tw.Write(sLocalString);
             tw.Close();
-            tw = new StreamWriter("settings_files\\original.inf");
+            tw = new StreamWriter("settings_files/original.inf");
             tw.Write(sNormalString);
             tw.Close();
         }

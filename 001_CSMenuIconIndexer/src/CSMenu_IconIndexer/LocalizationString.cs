@@ -26,27 +26,27 @@ namespace CSMenu_IconIndexer
             // entry.
             if (sFullFileNameSplit.Length > 1)
             {
-                sFullFileName = sFullFileNameSplit[0] + "\\LocalizedResourceName";
+                sFullFileName = sFullFileNameSplit[0] + System.IO.Path.DirectorySeparatorChar + "LocalizedResourceName";
             }
             string sPath = "";
             string sFileName="";
             int nIndex;
             for (nIndex = sFullFileName.Length - 1; nIndex >= 0; nIndex--)
             {
-                if (sFullFileName[nIndex] == '\\')
+                if (sFullFileName[nIndex] == System.IO.Path.DirectorySeparatorChar)
                     break;
                 sFileName = sFullFileName[nIndex]+sFileName;
             }
-            // Trimming stops at the last backslash, since sFileName never contains one, so sPath
-            // keeps that backslash.
+            // Trimming stops at the last separator, since sFileName never contains one, so sPath
+            // keeps that separator.
             sPath = sFullFileName.TrimEnd(sFileName.ToCharArray());
             //Got the file path, now got the file name
 
-            if (!System.IO.File.Exists(sPath + "\\desktop.ini"))
+            if (!System.IO.File.Exists(sPath + System.IO.Path.DirectorySeparatorChar + "desktop.ini"))
                 return "";
 
 
-            System.IO.TextReader tr = new System.IO.StreamReader(sPath + "\\desktop.ini");
+            System.IO.TextReader tr = new System.IO.StreamReader(sPath + System.IO.Path.DirectorySeparatorChar + "desktop.ini");
             string sLine = "";
             while (!sLine.StartsWith(sFileName))
             {

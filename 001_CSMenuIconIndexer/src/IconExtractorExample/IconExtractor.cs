@@ -72,7 +72,7 @@ namespace IconExtractorExample
             {
                 // The fallback is relative to the working directory. If it is missing, this
                 // constructor throws out of the catch.
-                return new Icon(@"graphics\nullIcon.ico");
+                return new Icon("graphics/nullIcon.ico");
             }
         }
         public Icon Extract(string File)
@@ -83,7 +83,7 @@ namespace IconExtractorExample
             }
             catch
             {
-                return new Icon(@"graphics\nullIcon.ico");
+                return new Icon("graphics/nullIcon.ico");
             }
         }
         public Icon ExtractFromDLL(string DLLPath, int iconIndex)
@@ -99,7 +99,7 @@ namespace IconExtractorExample
             }
             catch
             {
-                return new Icon(@"graphics\nullIcon.ico");
+                return new Icon("graphics/nullIcon.ico");
             }
         }
     }

@@ -1,0 +1,3 @@
+#!/bin/sh
+# The sample program that Notepad.lnk points at.
+echo Notepad
