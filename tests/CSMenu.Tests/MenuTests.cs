@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -188,6 +189,9 @@ namespace CSMenu.Tests
                 Ui.Call(menu, "notifyIcon1_MouseDoubleClick", null, null);
                 Ui.Call(menu, "notifyIcon1_Click", null, EventArgs.Empty);
                 Assert.True(menu.IsDisposed);
+                // Mono's NotifyIcon does not join the form's container, so the form's Dispose
+                // misses it; with a balloon shown, its finalizer would fail once the display is gone.
+                ((NotifyIcon)typeof(Form1).GetField("notifyIcon1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu)).Dispose();
             });
         }
 
