@@ -29,8 +29,10 @@ namespace CSMenu.Tests
                 while (Connect(200)) { }
             });
             thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
             thread.Start();
-            thread.Join();
+            if (!thread.Join(60000))
+                throw new TimeoutException("The forms stopped answering, as under a message box.");
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
         }
