@@ -32,9 +32,7 @@ namespace CSMenu.Tests
         {
             Ui.Run(() =>
             {
-                Form1 menu = new Form1();
-                menu.Show();
-                Ui.Summon(menu);
+                Form1 menu = Ui.Summoned<Form1>();
                 Assert.Equal(new[] { "Programs", "Breaker", "Speed Up CSMenu" }, Texts(menu));
                 Assert.Equal(1, Ui.Rows(menu)[1].Height);
                 Assert.Equal(Color.FromArgb(255, 255, 255), Ui.Rows(menu)[0].BackColor);
@@ -52,9 +50,7 @@ namespace CSMenu.Tests
             Menu("main_menu", "1first.ini=First|" + Sample("Start Menu/Programs"), "2run.ini=Run|" + temp + "/launch.exe", "3last.ini=Last|" + Sample("All Users/Programs"));
             Ui.Run(() =>
             {
-                Form1 menu = new Form1();
-                menu.Show();
-                Ui.Summon(menu);
+                Form1 menu = Ui.Summoned<Form1>();
                 Assert.Equal(new[] { "First", "Run", "Last" }, Texts(menu));
                 PictureBox runIcon = menu.Controls.OfType<PictureBox>().Single(p => p.Top == Ui.Rows(menu)[1].Top && p.Right == Ui.Rows(menu)[1].Left);
                 Assert.NotNull(runIcon.Image);
@@ -71,9 +67,7 @@ namespace CSMenu.Tests
             File.WriteAllText("settings_files/locals.inf", "Zubehör|Éditeur de texte");
             Ui.Run(() =>
             {
-                Form1 menu = new Form1();
-                menu.Show();
-                Ui.Summon(menu);
+                Form1 menu = Ui.Summoned<Form1>();
                 Menufrm programs = Submenu(menu, "Programs");
                 Assert.Equal(new[] { "Zubehör", "Games" }, Labels(programs));
                 Assert.Equal(menu.Right, programs.Left);
@@ -125,9 +119,7 @@ namespace CSMenu.Tests
         {
             Ui.Run(() =>
             {
-                Form1 menu = new Form1();
-                menu.Show();
-                Ui.Summon(menu);
+                Form1 menu = Ui.Summoned<Form1>();
                 Menufrm accessories = Submenu(Submenu(menu, "Programs"), "Accessories");
                 Ui.Raise(accessories.Controls.OfType<Label>().Single(l => l.Text == "Notepad"), "Click");
                 Ui.PumpUntil(() => !menu.Visible && Ui.Open<Menufrm>().Length == 0);
@@ -140,9 +132,7 @@ namespace CSMenu.Tests
         {
             Ui.Run(() =>
             {
-                Form1 menu = new Form1();
-                menu.Show();
-                Ui.Summon(menu);
+                Form1 menu = Ui.Summoned<Form1>();
                 Ui.Raise(Ui.Open<Form2>().Single(), "Click");
                 Ui.PumpUntil(() => !menu.Visible);
                 Ui.Summon(menu);
@@ -157,9 +147,7 @@ namespace CSMenu.Tests
         {
             Ui.Run(() =>
             {
-                Form1 menu = new Form1();
-                menu.Show();
-                Ui.Summon(menu);
+                Form1 menu = Ui.Summoned<Form1>();
                 Ui.Raise(menu.Controls.OfType<Label>().Single(l => l.Text == "Shut Down"), "Click");
                 Assert.Single(Ui.Open<GrayedOut>());
                 Form3 dialog = Ui.Open<Form3>().Single();
@@ -177,9 +165,7 @@ namespace CSMenu.Tests
         {
             Ui.Run(() =>
             {
-                Form1 menu = new Form1();
-                menu.Show();
-                Ui.Summon(menu);
+                Form1 menu = Ui.Summoned<Form1>();
                 bool sawMessage = false;
                 Timer closer = new Timer { Interval = 100, Enabled = true };
                 closer.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToArray()) { sawMessage = true; box.Close(); } };
@@ -201,9 +187,7 @@ namespace CSMenu.Tests
             Menu("alternative_main_menu", "1first.ini=First|" + Sample("Start Menu/Programs"), "2breaker.ini=Breaker|", "3last.ini=Last|" + Sample("All Users/Programs"));
             Ui.Run(() =>
             {
-                AlternativeMainMenu menu = new AlternativeMainMenu();
-                menu.Show();
-                Ui.Summon(menu);
+                AlternativeMainMenu menu = Ui.Summoned<AlternativeMainMenu>();
                 Assert.Equal(new[] { "   First", "   Breaker", "   Last" }, Texts(menu));
                 Assert.Equal(1, Ui.Rows(menu)[1].Height);
                 Assert.Equal(menu.Top, Ui.Open<AMMHelper>().Single().Top);
@@ -223,9 +207,7 @@ namespace CSMenu.Tests
             Setting(29, "True");
             Ui.Run(() =>
             {
-                AlternativeMainMenu menu = new AlternativeMainMenu();
-                menu.Show();
-                Ui.Summon(menu);
+                AlternativeMainMenu menu = Ui.Summoned<AlternativeMainMenu>();
                 Ui.Raise(menu.Controls.Find("label1", true).Single(), "Click");
                 Assert.Single(Ui.Open<GrayedOut>());
                 ((Button)Ui.Open<AlternativeShutdown>().Single().Controls["btnRestart"]).PerformClick();

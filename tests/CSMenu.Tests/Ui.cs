@@ -71,6 +71,15 @@ namespace CSMenu.Tests
             Assert.True(client.Result);
         }
 
+        /// <summary>Starts a menu as the program does and summons it.</summary>
+        public static T Summoned<T>() where T : Form, new()
+        {
+            T menu = new T();
+            menu.Show();
+            Summon(menu);
+            return menu;
+        }
+
         public static void Raise(Control control, string eventName)
         {
             typeof(Control).GetMethod("On" + eventName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
