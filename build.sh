@@ -6,9 +6,9 @@ cd "$(dirname "$0")"
 dotnet build CSMenu.slnx
 mkdir -p run/graphics/cached_icons obj
 cp -r 002_CSMenu/graphics 002_CSMenu/settings_files stubs/sample run/
-for lib in kernel32 User32 dwmapi; do
-    gcc -shared -fPIC -o run/lib$lib.so stubs/native/winapi.c
-done
+gcc -shared -fPIC -o run/libkernel32.so stubs/native/winapi.c
+cp run/libkernel32.so run/libUser32.so
+cp run/libkernel32.so run/libdwmapi.so
 x86_64-w64-mingw32-windres --preprocessor=cpp -i stubs/sample/Windows/SYSTEM32/shell32.rc -O res -o obj/shell32.res
 echo 'class Shell32 {}' > obj/Shell32.cs
 mcs -nologo -target:library -win32res:obj/shell32.res -out:run/sample/Windows/SYSTEM32/SHELL32.DLL obj/Shell32.cs
