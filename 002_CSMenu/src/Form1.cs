@@ -199,6 +199,7 @@ namespace CSMenu
                 // and OpenAfterCall all depend on it existing.
                 hidden.Top = -2000;
                 hidden.Top = 0;
+                hidden.bShouldHaveMovedToTop = true;
                 hidden.Show();
             }
             this.Height = label3.Height + 20;

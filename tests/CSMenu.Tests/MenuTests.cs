@@ -132,7 +132,11 @@ namespace CSMenu.Tests
         {
             Ui.Run(() =>
             {
-                Form1 menu = Ui.Summoned<Form1>();
+                Form1 menu = new Form1();
+                menu.Show();
+                Application.DoEvents();
+                Assert.True(Ui.Open<Form2>().Single().Top < 0);
+                Ui.Summon(menu);
                 Ui.Raise(Ui.Open<Form2>().Single(), "Click");
                 Ui.PumpUntil(() => !menu.Visible);
                 Ui.Summon(menu);
