@@ -430,6 +430,7 @@ namespace CSMenu
 
         private void frmNextMenu_FormClosed(object sender, FormClosedEventArgs e)
         {
+            bFrmNextMenuIsOpen = false;
             this.BringToFront();
         }
 
@@ -445,7 +446,11 @@ namespace CSMenu
             int nCount;
             for (nCount = 0; nCount < lblMenuItem.Length; nCount++)
             {
-                lblMenuItem[nCount].Image = null;
+                // Rows after a file that could not be read were never built.
+                if (lblMenuItem[nCount] != null)
+                {
+                    lblMenuItem[nCount].Image = null;
+                }
             }
             Label myLabel = (Label)sender;
             nCurrentItemSelected = Convert.ToInt32(myLabel.Tag);
@@ -491,6 +496,7 @@ namespace CSMenu
                     {
                         MessageBox.Show("Sorry, a problem has occured. This happens when the tray program isn't loaded, but the taskbar button is pressed.");
                         this.Close();
+                        return;
                     }
                 } while (s.IsConnected == false);
                 if (Convert.ToBoolean(sSettings[13]))

@@ -268,6 +268,9 @@ namespace CSMenu
                 // KillToBackground sets it again after the menu is dismissed.
                 bOKtoCheckConnection = false;
                 t = new System.Threading.Thread(new System.Threading.ThreadStart(WaitForIncomingConnection));
+                // A background thread, so a wait still blocked here does not keep the program
+                // running after the menu closes.
+                t.IsBackground = true;
                 t.Start();
             }
             else if(bDisplayNOW)
@@ -346,7 +349,7 @@ namespace CSMenu
         {
             frmGrayedOutBackground = new GrayedOut();
             frmGrayedOutBackground.Show();
-            // Makes the following KillToBackground skip re-enabling the timer, so the menu cannot
+            // Makes the following KillToBackground turn the timer off, so the menu cannot
             // reappear over the shutdown dialog.
             bOKtowait = false;
             KillToBackground(9);
@@ -581,6 +584,7 @@ namespace CSMenu
 
         void frmNextMenu_FormClosed(object sender, FormClosedEventArgs e)
         {
+            bFrmNextMenuIsOpen = false;
             this.BringToFront();
         }
         private void frmNextMenu_LocationChanged(object sender, EventArgs e)
@@ -720,9 +724,15 @@ namespace CSMenu
         {
             try
             {
-                hidden.bShouldHaveMovedToTop = true;
+                if (hidden != null)
+                {
+                    hidden.bShouldHaveMovedToTop = true;
+                }
                 bShouldHaveJustMovedForm2 = true;
-                hidden.Hide();
+                if (hidden != null)
+                {
+                    hidden.Hide();
+                }
                 if (bFrmNextMenuIsOpen)
                 {
                     frmNextMenu.Close(); 
@@ -732,15 +742,16 @@ namespace CSMenu
                 // again.
                 bOKtoCheckConnection = true;
                 this.Hide();
-                // bOKtowait is false only after the shutdown click. The timer then stays off until
-                // the shutdown dialog's FormClosed handler enables it, and the flag is reset here
-                // for the next call.
+                // bOKtowait is false only after the shutdown click. The timer is then turned off
+                // until the shutdown dialog's FormClosed handler enables it, and the flag is reset
+                // here for the next call.
                 if(bOKtowait)
                 {
                     connectionChecker.Enabled = true;
                 }
                 else
                 {
+                    connectionChecker.Enabled = false;
                     bOKtowait = true;
                 }
             }

@@ -93,8 +93,8 @@ namespace CSMenu
 
 		/// <summary>
 		/// A click on the almost invisible cover sets a new title, and AlternativeMainMenu takes
-		/// that title change as the signal to hide itself. The check skips a number equal to the
-		/// current title, because that would raise no TextChanged event.
+		/// that title change as the signal to hide itself. A number equal to the current title
+		/// would raise no TextChanged event, so the next number is taken instead.
 		/// </summary>
 		private void Form2_Click(object sender, System.EventArgs e)
 		{
@@ -103,6 +103,10 @@ namespace CSMenu
             if (nRandomNumber.ToString() != this.Text)
             {
                 this.Text = nRandomNumber.ToString();
+            }
+            else
+            {
+                this.Text = (nRandomNumber + 1).ToString();
             }
 		}
 	}

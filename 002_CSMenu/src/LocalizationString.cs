@@ -16,10 +16,13 @@ namespace CSMenu
         [DllImport("User32.dll", EntryPoint = "LoadString")]
         private static extern int LoadString(IntPtr hInstance, int uID, StringBuilder lpBuffer, int nBufferMax);
 
+        [DllImport("kernel32.dll", EntryPoint = "FreeLibrary")]
+        private static extern bool FreeLibrary(IntPtr hModule);
+
         /// <summary>
         /// Input is "folder\name" or "folder,..." (the latter looks up LocalizedResourceName). It
-        /// reads "name=dll,-id" from desktop.ini and returns the string from the dll with "*"
-        /// added, or "" when no entry is found.
+        /// reads "name=@dll,-id" from desktop.ini and returns the string from the dll with "*"
+        /// added, a plain "name=text" as it stands, or "" when no entry or dll is found.
         /// </summary>
         public static string ReturnLocalizedFileName(string sFullFileName)
         {
@@ -57,6 +60,10 @@ namespace CSMenu
                 }
             }
             tr.Close();
+            if (!sLine.Remove(0, sFileName_Just_FileName.Length + 1).StartsWith("@"))
+            {
+                return sLine.Remove(0, sFileName_Just_FileName.Length + 1);
+            }
             // The 2 removed characters are "=" and the "@" that comes after the key.
             sLine = sLine.Remove(0, sFileName_Just_FileName.Length + 2);
             string[] sFirstHalfAndSecondHalf = sLine.Split(',');
@@ -80,9 +87,14 @@ namespace CSMenu
             Int32 iSecondHalf = Convert.ToInt32(sFirstHalfAndSecondHalf[1]);
 
             IntPtr ip = LoadLibraryEx(sFirstHalf, IntPtr.Zero, LOAD_LIBRARY_AS_DATAFILE);
+            if (ip == IntPtr.Zero)
+            {
+                return "";
+            }
             StringBuilder sb = new StringBuilder(255);
 
             LoadString(ip, iSecondHalf, sb, 255);
+            FreeLibrary(ip);
 
             string sReturnString = sb.ToString();
             return sReturnString + "*";

@@ -62,8 +62,8 @@ namespace CSMenu
         private AllIcons iconSet;
 
         /// <summary>
-        /// Raised only when folders overflow into a new column, and AutoWidth multiplies the width
-        /// by it.
+        /// Raised when folders or files overflow into a new column, and AutoWidth multiplies the
+        /// width by it.
         /// </summary>
         private int nOfColums = 1;
         public Menufrm(string[] foldersToDisplay, int xpos, int ypos, bool MovingDirection, AllIcons iSet)
@@ -224,6 +224,9 @@ namespace CSMenu
                 // The true argument keeps the text on the clipboard after the program exits.
                 Clipboard.SetDataObject(sTextDump, true);
                 MessageBox.Show("Sorry, a problem has occured with CSMenu. Debug data has been copied to your clipboard. Please email support@mail.example explaning what you were doing at the time along with the debug data. Hopefully I can then help you fix it, or fix it in the next release. Thanks!");
+                // Nothing could be listed, so the menu goes on as an empty folder.
+                folderList = new string[0];
+                fileList = new string[0];
             }
             imgArrowsByFolders = new PictureBox[folderList.Length];
 
@@ -434,8 +437,7 @@ namespace CSMenu
                     // skip extraction and caching.
                     if (!bGotTheIcon)
                     {
-                        // DLL paths only come from a shortcut's IconLocation, so iconIndex was set
-                        // by the GetRealLocationOfLNK call for this same file.
+                        // iconIndex was set by the GetRealLocationOfLNK call for this same file.
                         if (sCompexity.ToUpper().EndsWith("DLL"))
                         {
                             imgItems[i].Image = (System.Drawing.Image)iconExtractor.ExtractFromDLL(sCompexity, iconIndex).ToBitmap();
@@ -477,6 +479,7 @@ namespace CSMenu
                     {
                         nTop = 0;
                         nLeft += nWidth;
+                        nOfColums++;
                         this.Width += nWidth;
                         this.Height -= 50;
                     }
@@ -558,11 +561,12 @@ namespace CSMenu
 
         /// <summary>
         /// Returns the file whose icon is shown: a shortcut's target, or the icon file of a
-        /// shortcut without a target. Other paths come back unchanged. Also sets iconIndex, which
-        /// DLL extraction uses right after.
+        /// shortcut without a target. Other paths come back unchanged. Also sets iconIndex, that
+        /// shortcut's icon index or else 0, which DLL extraction uses right after.
         /// </summary>
         private string GetRealLocationOfLNK(string lnk)
         {
+            iconIndex = 0;
             if (lnk.EndsWith(".lnk"))
             {
                 IWshRuntimeLibrary.IWshShell wsh = new IWshRuntimeLibrary.WshShellClass();
@@ -715,6 +719,7 @@ namespace CSMenu
 
         void nextMenu_FormClosed(object sender, FormClosedEventArgs e)
         {
+            bNextMenuCreated = false;
             this.BringToFront();
         }
 

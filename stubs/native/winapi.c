@@ -1,8 +1,8 @@
 /* Stand-in for the Windows calls the programs import and this machine lacks: kernel32
- * LoadLibraryEx and User32 LoadString, which read the string table of a PE file, and dwmapi
- * DwmExtendFrameIntoClientArea, which has no glass to draw here. The build compiles this file
- * into libkernel32.so, libUser32.so and libdwmapi.so; a handle is the file's bytes, so it passes
- * from one library to the other. */
+ * LoadLibraryEx and FreeLibrary and User32 LoadString, which read the string table of a PE file,
+ * and dwmapi DwmExtendFrameIntoClientArea, which has no glass to draw here. The build compiles
+ * this file into libkernel32.so, libUser32.so and libdwmapi.so; a handle is the file's bytes, so
+ * it passes from one library to the other. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -30,6 +30,13 @@ void *LoadLibraryEx(const char *name, void *file, unsigned flags)
     m->size = fread(m->data, 1, size, f);
     fclose(f);
     return m;
+}
+
+/* Releases what LoadLibraryEx read. */
+int FreeLibrary(void *module)
+{
+    free(module);
+    return module != NULL;
 }
 
 /* The file offset of a relative virtual address, through the section table; -1 outside all. */

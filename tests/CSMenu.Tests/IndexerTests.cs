@@ -27,13 +27,15 @@ namespace CSMenu.Tests
         }
 
         [Fact]
-        public void LocalizedFileName_NeedsADesktopIniEntry_ExpandsAVariable_AndTakesAFolderForACommaList()
+        public void LocalizedFileName_NeedsADesktopIniEntry_ExpandsAVariable_TakesAFolderForACommaList_AndAPlainName()
         {
             string accessories = Sample("Start Menu/Programs/Accessories");
             Assert.Equal("", LocalizationString.ReturnLocalizedFileName(Sample("All Users/Programs/Accessories/Paint.lnk")));
             Assert.Equal("", LocalizationString.ReturnLocalizedFileName(accessories + "/Paint.lnk"));
             Assert.Equal("Éditeur de texte", LocalizationString.ReturnLocalizedFileName(accessories + "/Notepad.lnk"));
             Assert.Equal("Zubehör", LocalizationString.ReturnLocalizedFileName(accessories + "," + Sample("All Users/Programs/Accessories")));
+            File.WriteAllText(temp + "/desktop.ini", "[LocalizedFileNames]\r\nPlain.lnk=Bloc-notes\r\n");
+            Assert.Equal("Bloc-notes", LocalizationString.ReturnLocalizedFileName(temp + "/Plain.lnk"));
         }
     }
 }

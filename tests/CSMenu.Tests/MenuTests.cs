@@ -3,7 +3,8 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -79,10 +80,13 @@ namespace CSMenu.Tests
         }
 
         [Fact]
-        public void SubmenuIcons_ConfiguredIconWinsAndIsNotCached_EmptyFolderShowsItsText()
+        public void Submenus_ConfiguredIconWinsAndIsNotCached_AnEmptyOrUnreadableFolderShowsItsText_ALongOneTakesColumns()
         {
             File.WriteAllText("settings_files/icons.ini", "paint.LNK|graphics/generic.gif");
             Directory.CreateDirectory(temp + "/Empty");
+            Directory.CreateDirectory(temp + "/Long");
+            for (int n = 0; n < Screen.PrimaryScreen.Bounds.Height / 20; n++)
+                File.WriteAllText(temp + "/Long/" + n + ".txt", "");
             Ui.Run(() =>
             {
                 AllIcons icons = new AllIcons();
@@ -96,8 +100,17 @@ namespace CSMenu.Tests
                 Menufrm empty = new Menufrm(new[] { temp + "/Empty" }, 0, 0, true, icons);
                 empty.Show();
                 Assert.Equal(new[] { "(Empty)" }, Labels(empty));
+                Menufrm missing = new Menufrm(new[] { temp + "/Missing" }, 0, 0, true, icons);
+                Assert.True(Ui.ClosingMessageBoxes(missing.Show));
+                Assert.Equal(new[] { "(Empty)" }, Labels(missing));
+                Menufrm longFolder = new Menufrm(new[] { temp + "/Long" }, 0, 0, true, icons);
+                longFolder.Show();
+                Assert.Equal(2, longFolder.Controls.OfType<Label>().Select(l => l.Left).Distinct().Count());
+                Assert.All(longFolder.Controls.OfType<Label>(), l => Assert.InRange(l.Right, 0, longFolder.ClientSize.Width));
                 accessories.Close();
                 empty.Close();
+                missing.Close();
+                longFolder.Close();
             });
         }
 
@@ -144,6 +157,16 @@ namespace CSMenu.Tests
                 Ui.PumpUntil(() => !menu.Visible);
                 menu.Close();
             });
+            // Without the cover, a double-click hides the menu and the next summon shows it.
+            Setting(13, "False");
+            Ui.Run(() =>
+            {
+                Form1 menu = Ui.Summoned<Form1>();
+                Ui.Raise(menu, "DoubleClick");
+                Ui.PumpUntil(() => !menu.Visible);
+                Ui.Summon(menu);
+                menu.Close();
+            });
         }
 
         [Fact]
@@ -156,6 +179,10 @@ namespace CSMenu.Tests
                 Assert.Single(Ui.Open<GrayedOut>());
                 Form3 dialog = Ui.Open<Form3>().Single();
                 Assert.IsType<Form3>(dialog);
+                // While the dialog is open, the taskbar button finds no menu waiting.
+                Task<bool> summon = Task.Run(() => Ui.Connect(1000));
+                Ui.PumpUntil(() => summon.IsCompleted);
+                Assert.False(summon.Result);
                 ((Button)dialog.Controls["btnTurnOff"]).PerformClick();
                 Ui.PumpUntil(() => File.Exists("shutdown.log") && Ui.Open<GrayedOut>().Length == 0);
                 Assert.Equal("shutdown.exe -s -t 00\n", File.ReadAllText("shutdown.log"));
@@ -170,18 +197,21 @@ namespace CSMenu.Tests
             Ui.Run(() =>
             {
                 Form1 menu = Ui.Summoned<Form1>();
-                bool sawMessage = false;
-                Timer closer = new Timer { Interval = 100, Enabled = true };
-                closer.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToArray()) { sawMessage = true; box.Close(); } };
-                Ui.Raise(menu.Controls["pictureBox1"], "Click");
-                closer.Dispose();
-                Assert.True(sawMessage);
+                Assert.True(Ui.ClosingMessageBoxes(() => Ui.Raise(menu.Controls["pictureBox1"], "Click")));
                 Ui.Call(menu, "notifyIcon1_MouseDoubleClick", null, null);
                 Ui.Call(menu, "notifyIcon1_Click", null, EventArgs.Empty);
                 Assert.True(menu.IsDisposed);
                 // Mono's NotifyIcon does not join the form's container, so the form's Dispose
                 // misses it; with a balloon shown, its finalizer would fail once the display is gone.
-                ((NotifyIcon)typeof(Form1).GetField("notifyIcon1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu)).Dispose();
+                ((NotifyIcon)Ui.Field(menu, "notifyIcon1")).Dispose();
+                // A click on the balloon while the menu waits for a summon: the wait left behind
+                // must not keep the program running.
+                Form1 waiting = new Form1();
+                waiting.Show();
+                Ui.PumpUntil(() => Ui.Field(waiting, "t") != null);
+                Ui.Call(waiting, "notifyIcon1_BalloonTipClicked", null, EventArgs.Empty);
+                Assert.True(waiting.IsDisposed);
+                Assert.True(((Thread)Ui.Field(waiting, "t")).IsBackground);
             });
         }
 
@@ -201,6 +231,20 @@ namespace CSMenu.Tests
                 Assert.Equal(new[] { "Accessories", "Games" }, Labels(Submenu(menu, "   First")));
                 Ui.Raise(Ui.Open<Form2>().Single(), "Click");
                 Ui.PumpUntil(() => menu.Top == -2000 && Ui.Open<Menufrm>().Length == 0);
+                menu.Close();
+            });
+        }
+
+        [Fact]
+        public void AlternativeMenu_ARowFileWithoutASeparator_IsReported_AndTheRowsBeforeItStillLight()
+        {
+            Menu("alternative_main_menu", "1first.ini=First|" + Sample("Start Menu/Programs"), "2bad.ini=Bad", "3last.ini=Last|" + Sample("All Users/Programs"));
+            Ui.Run(() =>
+            {
+                AlternativeMainMenu menu = new AlternativeMainMenu();
+                Assert.True(Ui.ClosingMessageBoxes(menu.Show));
+                Ui.Raise(Ui.Rows(menu)[0], "MouseEnter");
+                Assert.NotNull(Ui.Rows(menu)[0].Image);
                 menu.Close();
             });
         }

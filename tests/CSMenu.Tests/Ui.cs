@@ -50,7 +50,7 @@ namespace CSMenu.Tests
         }
 
         /// <summary>What the taskbar button does: connect to the pipe "CSMenu".</summary>
-        static bool Connect(int timeout)
+        public static bool Connect(int timeout)
         {
             try
             {
@@ -88,6 +88,23 @@ namespace CSMenu.Tests
         public static object Call(object target, string method, params object[] args)
         {
             return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
+        }
+
+        /// <summary>Runs the action, closing the message boxes it shows; says whether there were any.</summary>
+        public static bool ClosingMessageBoxes(Action action)
+        {
+            bool saw = false;
+            using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true })
+            {
+                closer.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToArray()) { saw = true; box.Close(); } };
+                action();
+            }
+            return saw;
+        }
+
+        public static object Field(object target, string field)
+        {
+            return target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
 
         public static T[] Open<T>() where T : Form

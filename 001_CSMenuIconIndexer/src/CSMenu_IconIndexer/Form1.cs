@@ -10,8 +10,8 @@ namespace CSMenu_IconIndexer
     public partial class Form1 : Form
     {
         /// <summary>
-        /// Set by GetRealLocationOfLNK only for shortcuts with an empty target, and read for the
-        /// next DLL icon; otherwise it keeps its previous value.
+        /// Set by GetRealLocationOfLNK: the IconLocation index of a shortcut with an empty target,
+        /// else 0. It is read for that file's DLL icon.
         /// </summary>
         int iconIndex = 0;
         Label currentName = new Label();
@@ -49,6 +49,7 @@ namespace CSMenu_IconIndexer
         /// </summary>
         string GetRealLocationOfLNK (string lnk)
         {
+            iconIndex = 0;
             if (lnk.EndsWith(".lnk"))
             {
                 IWshRuntimeLibrary.IWshShell iw = new IWshRuntimeLibrary.WshShellClass();

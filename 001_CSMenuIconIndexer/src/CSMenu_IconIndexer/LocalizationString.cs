@@ -16,6 +16,9 @@ namespace CSMenu_IconIndexer
         [DllImport("User32.dll", CharSet = CharSet.Auto)]
         static extern int LoadString(IntPtr hInstance, int uID, System.Text.StringBuilder lpBuffer, int nBufferMax);
 
+        [DllImport("kernel32.dll")]
+        private static extern bool FreeLibrary(IntPtr hModule);
+
 
         public static string ReturnLocalizedFileName(string sFullFileName)
         {
@@ -58,6 +61,9 @@ namespace CSMenu_IconIndexer
                 }
             }
             tr.Close();
+            // A value without "@" is the localized name itself, as in "a.lnk=Editor".
+            if (!sLine.Remove(0, sFileName.Length + 1).StartsWith("@"))
+                return sLine.Remove(0, sFileName.Length + 1);
             // Drops the name plus "=@", so "a.lnk=@x.dll,-21" leaves "x.dll,-21", and the id
             // becomes 21.
             sLine = sLine.Remove(0, sFileName.Length + 2);
@@ -83,8 +89,12 @@ namespace CSMenu_IconIndexer
 
             // Loaded as a data file only to read string resources from it.
             IntPtr lib = LoadLibraryEx(result[0], IntPtr.Zero, LOAD_LIBRARY_AS_DATAFILE);
+            // A zero handle would make LoadString read this program's own strings.
+            if (lib == IntPtr.Zero)
+                return "";
             StringBuilder sb = new StringBuilder(expand);
             LoadString(lib,Convert.ToInt32(result[1]), sb, expand);
+            FreeLibrary(lib);
             string sReturned = sb.ToString();
 
             return sReturned;

@@ -45,6 +45,9 @@ namespace IconExtractorExample
         [DllImport("shell32.dll", EntryPoint = "ExtractIcon", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern IntPtr ExtractIcon(IntPtr hInst, string lpszExeFileName, int nIconIndex);
 
+        [DllImport("User32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
 
         public IconExtractor()
         {
@@ -65,7 +68,9 @@ namespace IconExtractorExample
                     largeIcon = SHGetFileInfo(File, 0, ref info, (uint)Marshal.SizeOf(info), SHGFI_ICON);
                 else
                     largeIcon = SHGetFileInfo(File, 0, ref info, (uint)Marshal.SizeOf(info), SHGFI_ICON | SHGFI_SMALLICON);
-                Icon myIcon = Icon.FromHandle(info.hIcon);
+                // FromHandle does not own the handle, so the icon is copied and the handle freed.
+                Icon myIcon = (Icon)Icon.FromHandle(info.hIcon).Clone();
+                DestroyIcon(info.hIcon);
                 return myIcon;
             }
             catch
@@ -90,11 +95,12 @@ namespace IconExtractorExample
         {
             try
             {
-                var phModule = Process.GetCurrentProcess().Handle;
+                var phModule = Marshal.GetHINSTANCE(typeof(IconExtractor).Module);
                 // A zero handle, meaning no icon at that index, makes FromHandle throw and fall
                 // back to nullIcon.ico.
                 var hicon = ExtractIcon(phModule, DLLPath, iconIndex);
-                Icon ic = Icon.FromHandle(hicon);
+                Icon ic = (Icon)Icon.FromHandle(hicon).Clone();
+                DestroyIcon(hicon);
                 return ic;
             }
             catch
