@@ -16,7 +16,7 @@ namespace CSMenu
         #region Declarations
 
         [DllImport("dwmapi.dll")]
-        public static extern int DwmExtendFrameIntoClientArea(IntPtr hWnd, ref CSMenu.AlternativeMainMenu.MARGINS pMarInset);
+        public static extern int DwmExtendFrameIntoClientArea(IntPtr hWnd, ref MARGINS pMarInset);
 
         private System.Windows.Forms.Timer connectionChecker = new Timer();
         private Menufrm frmNextMenu;
@@ -75,7 +75,7 @@ namespace CSMenu
         /// Order matters here: the hidden Form2 and the menu items must exist before the size and
         /// location are worked out, and the DWM margins are taken from the final size.
         /// </summary>
-        private void Form1_Load(object sender, EventArgs e)
+        private void AlternativeMainMenu_Load(object sender, EventArgs e)
         {
             this.Focus();
             iconSet = new AllIcons();
@@ -107,7 +107,7 @@ namespace CSMenu
             this.BackColor = cMenuNOThighlighted;
             // Parked off-screen, so nothing shows before the first pipe connection.
             this.Top = -2002;
-            this.Height = this.Height + 4;
+            this.Height += 4;
             Application.DoEvents();
             label1.Text = sSettings[20];
             label1.ForeColor = System.Drawing.Color.White;
@@ -124,14 +124,13 @@ namespace CSMenu
             connectionChecker.Tick += new EventHandler(connectionChecker_Tick);
             connectionChecker.Interval = 500;
             connectionChecker.Enabled = true;
-            MARGINS margins;
-            margins = new MARGINS();
+            MARGINS margins = new MARGINS();
             // Only a strip 100 pixels wide on the right and 30 pixels high at the bottom is left
             // outside the extended glass frame, where label1 sits.
             margins.cxLeftWidth = this.Width - 100;
             margins.cxRightWidth = 0;
             // The 40 extra pixels make room for the shutdown label under the items.
-            this.Height = this.Height + 40;
+            this.Height += 40;
             margins.cyTopHeight = this.Height - 30;
             margins.cyBottomHeight = 0;
             am = new AMMHelper(this.Width, this.Height, this.Left, this.Top);
@@ -140,7 +139,7 @@ namespace CSMenu
             am.Show();
             panel1.Location = new Point(0, 0);
             panel1.BackColor = this.TransparencyKey;
-            var Result = DwmExtendFrameIntoClientArea(this.Handle, ref margins);
+            DwmExtendFrameIntoClientArea(this.Handle, ref margins);
             // Set last so the first timer tick only starts waiting once loading is done.
             bOKtoCheckConnection = true;
         }
@@ -170,17 +169,17 @@ namespace CSMenu
             // Settings entry 29 chooses which of the two shutdown dialogs is shown.
             if (Convert.ToBoolean(sSettings[29]))
             {
-                AlternativeShutdown frmXPStyleShutDown = new AlternativeShutdown();
-                frmXPStyleShutDown.Show();
-                frmXPStyleShutDown.BringToFront();
-                frmXPStyleShutDown.FormClosed += new FormClosedEventHandler(frmXPStyleShutDown_FormClosed);
+                AlternativeShutdown frmStyledShutDown = new AlternativeShutdown();
+                frmStyledShutDown.Show();
+                frmStyledShutDown.BringToFront();
+                frmStyledShutDown.FormClosed += new FormClosedEventHandler(frmXPStyleShutDown_FormClosed);
             }
             else
             {
-                Form3 frmShutDown3 = new Form3();
-                frmShutDown3.Show();
-                frmShutDown3.BringToFront();
-                frmShutDown3.FormClosed += new FormClosedEventHandler(frmXPStyleShutDown_FormClosed);
+                Form3 frmXPStyleShutDown = new Form3();
+                frmXPStyleShutDown.Show();
+                frmXPStyleShutDown.BringToFront();
+                frmXPStyleShutDown.FormClosed += new FormClosedEventHandler(frmXPStyleShutDown_FormClosed);
             }
         }
 
@@ -207,8 +206,7 @@ namespace CSMenu
 
         private Point LocationOfMenu()
         {
-            StartMenuPosition position;
-            position = WorkOutStartMenuPosition();
+            StartMenuPosition position = WorkOutStartMenuPosition();
             if (position == StartMenuPosition.Bottom)
             {
                 return new Point(0, Screen.PrimaryScreen.WorkingArea.Height - this.Height);
@@ -250,7 +248,7 @@ namespace CSMenu
             return StartMenuPosition.Bottom;
         }
 
-        private void Form1_Click(object sender, EventArgs e)
+        private void AlternativeMainMenu_Click(object sender, EventArgs e)
         {
             if (bFrmNextMenuIsOpen)
             {
@@ -283,7 +281,7 @@ namespace CSMenu
                 imgArrowsByMenus = new PictureBox[fiCurrentDirectoriesFiles.Length];
                 for (int nMenuItem = 0; nMenuItem < fiCurrentDirectoriesFiles.Length; nMenuItem++)
                 {
-                    this.Height = this.Height + 32;
+                    this.Height += 32;
                     lblMenuItem[nMenuItem] = new Label();
                     lblMenuItem[nMenuItem].Top = (nMenuItem * 32) - (nBreakerCount * (32 - 5)) + 15;
                     lblMenuItem[nMenuItem].Left = 20;
@@ -337,7 +335,7 @@ namespace CSMenu
                     else
                     {
                         // A separator takes up only 5 of the 32 pixels added for the row.
-                        this.Height = this.Height - (32 - 5);
+                        this.Height -= (32 - 5);
                         lblMenuItem[nMenuItem].SendToBack();
                         imgArrowsByMenus[nMenuItem].Visible = false;
                         bWasPreviousLabelABreaker = true;
@@ -345,7 +343,7 @@ namespace CSMenu
                         lblMenuItem[nMenuItem].Height = 1;
                         lblMenuItem[nMenuItem].Width = this.Width;
                         lblMenuItem[nMenuItem].Left = 0;
-                        lblMenuItem[nMenuItem].Top = lblMenuItem[nMenuItem].Top + 2;
+                        lblMenuItem[nMenuItem].Top += 2;
                         lblMenuItem[nMenuItem].BackColor = Color.FromArgb(159, 159, 159);
                     }
                 }
@@ -373,8 +371,7 @@ namespace CSMenu
                 CloseAllWindows(sender, e);
             }
             bool bGoingRight = true;
-            Point p;
-            p = new Point();
+            Point p = new Point();
             // When 280 pixels more would not fit on the working area, the submenu opens to the
             // left instead.
             if (this.Left + this.Width + 280 > Screen.PrimaryScreen.WorkingArea.Width)
@@ -389,16 +386,15 @@ namespace CSMenu
                 p.Y = this.Top + tempLabel.Top;
             }
             bFrmNextMenuIsOpen = true;
-            int nMenuItem = Convert.ToInt32(((Label)sender).Tag);
+            int nMenuItem = Convert.ToInt32(tempLabel.Tag);
             TextReader tr = new StreamReader(fiCurrentDirectoriesFiles[nMenuItem].FullName);
             string sLine = tr.ReadToEnd();
             string[] sSplitter = sLine.Split('|');
-            int nCount;
             // The submenu entries are the comma-separated text after the last '|' in the whole
             // file.
             string[] sMenuArray = sSplitter[sSplitter.Length - 1].Split(',');
             tr.Close();
-            for (nCount = 0; nCount < sMenuArray.Length; nCount++)
+            for (int nCount = 0; nCount < sMenuArray.Length; nCount++)
             {
                 if (sMenuArray[nCount].Contains("%UserName%"))
                 {
@@ -408,7 +404,7 @@ namespace CSMenu
             frmNextMenu = new Menufrm(sMenuArray, p.X, p.Y, bGoingRight, iconSet);
             // Menufrm uses a change of MinimumSize to signal that an entry was chosen, so the
             // whole menu is hidden.
-            frmNextMenu.MinimumSizeChanged += new EventHandler(frmNextMenu_LocationChanged);
+            frmNextMenu.MinimumSizeChanged += new EventHandler(frmNextMenu_MinimumSizeChanged);
             try
             {
                 frmNextMenu.Show();
@@ -434,7 +430,7 @@ namespace CSMenu
             this.BringToFront();
         }
 
-        private void frmNextMenu_LocationChanged(object sender, EventArgs e)
+        private void frmNextMenu_MinimumSizeChanged(object sender, EventArgs e)
         {
             frmNextMenu.Close();
             bFrmNextMenuIsOpen = false;
@@ -443,8 +439,7 @@ namespace CSMenu
 
         private void LblEnter(object sender, EventArgs e)
         {
-            int nCount;
-            for (nCount = 0; nCount < lblMenuItem.Length; nCount++)
+            for (int nCount = 0; nCount < lblMenuItem.Length; nCount++)
             {
                 // Rows after a file that could not be read were never built.
                 if (lblMenuItem[nCount] != null)
@@ -471,7 +466,7 @@ namespace CSMenu
             }
         }
 
-        private void Form1_DoubleClick(object sender, EventArgs e)
+        private void AlternativeMainMenu_DoubleClick(object sender, EventArgs e)
         {
             KillToBackground(4);
         }
@@ -562,7 +557,7 @@ namespace CSMenu
             this.Close();
         }
 
-        private void Form1_Move(object sender, EventArgs e)
+        private void AlternativeMainMenu_Move(object sender, EventArgs e)
         {
             // When Form2 is null this throws, because Form2 is only created when settings entry 13
             // is true.
@@ -572,10 +567,10 @@ namespace CSMenu
             }
         }
 
-        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        private void AlternativeMainMenu_FormClosing(object sender, FormClosingEventArgs e)
         {
         }
-        private void Form1_Load_1(object sender, EventArgs e)
+        private void AlternativeMainMenu_Load_1(object sender, EventArgs e)
         {
 
         }
@@ -652,9 +647,9 @@ namespace CSMenu
             this.ShowInTaskbar = false;
             this.Text = "AlternativeMainMenu";
             this.TransparencyKey = System.Drawing.Color.White;
-            this.Load += new System.EventHandler(this.Form1_Load);
-            this.Click += new System.EventHandler(this.Form1_Click);
-            this.DoubleClick += new System.EventHandler(this.Form1_DoubleClick);
+            this.Load += new System.EventHandler(this.AlternativeMainMenu_Load);
+            this.Click += new System.EventHandler(this.AlternativeMainMenu_Click);
+            this.DoubleClick += new System.EventHandler(this.AlternativeMainMenu_DoubleClick);
             this.Resize += new System.EventHandler(this.AlternativeMainMenu_Resize);
             this.panel1.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();

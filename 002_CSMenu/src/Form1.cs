@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO.Pipes;
-using WshRuntimeLibrary = IWshRuntimeLibrary;
 
 namespace CSMenu
 {
@@ -187,7 +186,7 @@ namespace CSMenu
             // being built.
             bOKtoCheckConnection = false;
             sSettings = LoadSettings.GetSettingsFromFile();
-            cMenuHighlighted = Color.FromArgb(Convert.ToInt32(sSettings[04]), Convert.ToInt32(sSettings[5]), Convert.ToInt32(sSettings[6]));
+            cMenuHighlighted = Color.FromArgb(Convert.ToInt32(sSettings[4]), Convert.ToInt32(sSettings[5]), Convert.ToInt32(sSettings[6]));
             cMenuNOThighlighted = Color.FromArgb(Convert.ToInt32(sSettings[10]), Convert.ToInt32(sSettings[11]), Convert.ToInt32(sSettings[12]));
             cTextHighlightedForeColour = Color.FromArgb(Convert.ToInt32(sSettings[7]), Convert.ToInt32(sSettings[8]), Convert.ToInt32(sSettings[9]));
             cTextNOThighlightedForeColour = Color.FromArgb(Convert.ToInt32(sSettings[1]), Convert.ToInt32(sSettings[2]), Convert.ToInt32(sSettings[3]));
@@ -545,7 +544,7 @@ namespace CSMenu
             }
 
             bFrmNextMenuIsOpen = true;
-            int I = Convert.ToInt32(((Label)(sender)).Tag);
+            int I = Convert.ToInt32(s.Tag);
             
            System.IO.TextReader tr = new System.IO.StreamReader(fiCurrentDirectoriesFiles[I].FullName);
            string[] sLines = tr.ReadToEnd().Split('|'); // Split the settings into their pipe seperated lines. Add %UserName% to the directory.
@@ -561,7 +560,7 @@ namespace CSMenu
             frmNextMenu = new Menufrm(sClickables, ptLoc.X, ptLoc.Y, bGoingRight, iconSet);
             // Menufrm raises MinimumSizeChanged to ask the whole menu to dismiss, for example
             // after an entry is launched.
-            frmNextMenu.MinimumSizeChanged += new EventHandler(frmNextMenu_LocationChanged);
+            frmNextMenu.MinimumSizeChanged += new EventHandler(frmNextMenu_MinimumSizeChanged);
             try
             {
                 frmNextMenu.Show();
@@ -587,7 +586,7 @@ namespace CSMenu
             bFrmNextMenuIsOpen = false;
             this.BringToFront();
         }
-        private void frmNextMenu_LocationChanged(object sender, EventArgs e)
+        private void frmNextMenu_MinimumSizeChanged(object sender, EventArgs e)
         {
             frmNextMenu.Close();
             bFrmNextMenuIsOpen = false;
