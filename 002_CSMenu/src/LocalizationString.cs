@@ -66,9 +66,9 @@ namespace CSMenu
             }
             // The 2 removed characters are "=" and the "@" that comes after the key.
             sLine = sLine.Remove(0, sFileName_Just_FileName.Length + 2);
-            string[] sFirstHalfAndSecondHalf = sLine.Split(',');
-            sFirstHalfAndSecondHalf[1] = sFirstHalfAndSecondHalf[1].TrimStart('-');
-            if (sFirstHalfAndSecondHalf[0].StartsWith("%"))
+            string[] sLibraryAndId = sLine.Split(',');
+            sLibraryAndId[1] = sLibraryAndId[1].TrimStart('-');
+            if (sLibraryAndId[0].StartsWith("%"))
             {
                 char cCharacter = ' ';
                 string sVariable = "%";
@@ -77,24 +77,24 @@ namespace CSMenu
                 // '%' throws.
                 while (cCharacter != '%')
                 {
-                    cCharacter = sFirstHalfAndSecondHalf[0][nCharacterPos];
+                    cCharacter = sLibraryAndId[0][nCharacterPos];
                     sVariable = sVariable + cCharacter;
                     nCharacterPos++;
                 }
-                sFirstHalfAndSecondHalf[0] = sFirstHalfAndSecondHalf[0].ToUpper().Replace(sVariable.ToUpper(), Environment.ExpandEnvironmentVariables(sVariable));
+                sLibraryAndId[0] = sLibraryAndId[0].ToUpper().Replace(sVariable.ToUpper(), Environment.ExpandEnvironmentVariables(sVariable));
             }
-            string sFirstHalf = sFirstHalfAndSecondHalf[0];
-            Int32 iSecondHalf = Convert.ToInt32(sFirstHalfAndSecondHalf[1]);
+            string sLibrary = sLibraryAndId[0];
+            Int32 nStringId = Convert.ToInt32(sLibraryAndId[1]);
 
-            IntPtr ip = LoadLibraryEx(sFirstHalf, IntPtr.Zero, LOAD_LIBRARY_AS_DATAFILE);
-            if (ip == IntPtr.Zero)
+            IntPtr hLibrary = LoadLibraryEx(sLibrary, IntPtr.Zero, LOAD_LIBRARY_AS_DATAFILE);
+            if (hLibrary == IntPtr.Zero)
             {
                 return "";
             }
             StringBuilder sb = new StringBuilder(255);
 
-            LoadString(ip, iSecondHalf, sb, 255);
-            FreeLibrary(ip);
+            LoadString(hLibrary, nStringId, sb, 255);
+            FreeLibrary(hLibrary);
 
             string sReturnString = sb.ToString();
             return sReturnString + "*";

@@ -66,7 +66,7 @@ namespace CSMenu
         /// width by it.
         /// </summary>
         private int nOfColums = 1;
-        public Menufrm(string[] foldersToDisplay, int xpos, int ypos, bool MovingDirection, AllIcons iSet)
+        public Menufrm(string[] foldersToDisplay, int xpos, int ypos, bool movingRight, AllIcons iSet)
         {
             InitializeComponent();
 
@@ -74,7 +74,7 @@ namespace CSMenu
             sfoldersToDisplay = foldersToDisplay;
             y = ypos;
             x = xpos;
-            bMovingRight = MovingDirection;
+            bMovingRight = movingRight;
         }
         /// <summary>
         /// Restores the previously highlighted row before highlighting the new one, so only one row
@@ -383,7 +383,7 @@ namespace CSMenu
                 // The first file creates the font, and later labels share that instance.
                 if (i == 0)
                 {
-                    lblItems[i].Font = new Font(sSettings[14], (int)Convert.ToInt32(Math.Round(Convert.ToDecimal(sSettings[17]))));
+                    lblItems[i].Font = new Font(sSettings[14], Convert.ToInt32(Math.Round(Convert.ToDecimal(sSettings[17]))));
                 }
                 else
                 {
@@ -395,7 +395,7 @@ namespace CSMenu
                 imgItems[i].Height = Convert.ToInt32(sSettings[16]);
                 imgItems[i].Width = imgItems[i].Height; //Same as icon height
 
-                string sCompexity = GetRealLocationOfLNK(fileList[i]);
+                string sRealLocation = GetRealLocationOfLNK(fileList[i]);
                 bool bGotTheIcon = false;
                 bool bSpecializedIcon = false;
                 // Configured icons win. The first sIconsRelateTo entry that ends the path,
@@ -438,15 +438,15 @@ namespace CSMenu
                     if (!bGotTheIcon)
                     {
                         // iconIndex was set by the GetRealLocationOfLNK call for this same file.
-                        if (sCompexity.ToUpper().EndsWith("DLL"))
+                        if (sRealLocation.ToUpper().EndsWith("DLL"))
                         {
-                            imgItems[i].Image = (System.Drawing.Image)iconExtractor.ExtractFromDLL(sCompexity, iconIndex).ToBitmap();
+                            imgItems[i].Image = iconExtractor.ExtractFromDLL(sRealLocation, iconIndex).ToBitmap();
                             imgItems[i].SizeMode = PictureBoxSizeMode.Zoom;
                         }
                         else
                         {
                             //NORMAL
-                            imgItems[i].Image = (System.Drawing.Image)iconExtractor.Extract(GetRealLocationOfLNK(fileList[i]), IconExtractorExample.IconSize.Small).ToBitmap();
+                            imgItems[i].Image = iconExtractor.Extract(GetRealLocationOfLNK(fileList[i]), IconExtractorExample.IconSize.Small).ToBitmap();
                         }
                     }
                     // Extracted icons are written to graphics\cached_icons so later menus load the
@@ -515,14 +515,14 @@ namespace CSMenu
                     // that text.
                     this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
                     CorrectHeight = nIconSize - 10;
-                    Label lblFURL = new Label();
-                    lblFURL.Text = sSettings[18];
-                    lblFURL.Font = new Font(sSettings[14], (int)Convert.ToInt32(Math.Round(Convert.ToDecimal(sSettings[17]))));
-                    lblFURL.AutoSize = true;
-                    lblFURL.Left = 0;
-                    lblFURL.Height = 10 - (lblFURL.Height / 2);
-                    this.Controls.Add(lblFURL);
-                    this.Width = lblFURL.Width;
+                    Label lblEmptyFolder = new Label();
+                    lblEmptyFolder.Text = sSettings[18];
+                    lblEmptyFolder.Font = new Font(sSettings[14], Convert.ToInt32(Math.Round(Convert.ToDecimal(sSettings[17]))));
+                    lblEmptyFolder.AutoSize = true;
+                    lblEmptyFolder.Left = 0;
+                    lblEmptyFolder.Height = 10 - (lblEmptyFolder.Height / 2);
+                    this.Controls.Add(lblEmptyFolder);
+                    this.Width = lblEmptyFolder.Width;
                 }
                 if (lblFolders.Length + lblItems.Length == 1)
                 {
@@ -551,9 +551,9 @@ namespace CSMenu
             if (fileList[nTag].EndsWith(".lnk"))
             {
                 IWshRuntimeLibrary.IWshShell wsh = new IWshRuntimeLibrary.WshShellClass();
-                IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)wsh.CreateShortcut(@fileList[nTag]);
+                IWshRuntimeLibrary.IWshShortcut shortcut = (IWshRuntimeLibrary.IWshShortcut)wsh.CreateShortcut(fileList[nTag]);
                 System.Diagnostics.Process proc = new System.Diagnostics.Process();
-                proc.StartInfo.FileName = @fileList[nTag];
+                proc.StartInfo.FileName = fileList[nTag];
                 proc.Start();
             }
             this.MinimumSize = new System.Drawing.Size(10, 10);
@@ -577,9 +577,9 @@ namespace CSMenu
                     string lnkIcon = shortcut.IconLocation;
                     // IconLocation comes as path,index, and the index part is kept for DLL
                     // extraction.
-                    string[] fixedIcon = lnkIcon.Split(',');
-                    lnkIcon = fixedIcon[0];
-                    iconIndex = Convert.ToInt32(fixedIcon[1]); //Get Index for LoadLibrary
+                    string[] sIconAndIndex = lnkIcon.Split(',');
+                    lnkIcon = sIconAndIndex[0];
+                    iconIndex = Convert.ToInt32(sIconAndIndex[1]); //Get Index for LoadLibrary
                     // Only the first %NAME% pair is expanded, and the whole path is uppercased
                     // first so the replace matches. Example: with SystemRoot set to C:\Windows,
                     // %SystemRoot%\System32\x.dll becomes C:\Windows\SYSTEM32\X.DLL.
@@ -587,16 +587,16 @@ namespace CSMenu
                     {
                         //Contains %windir% or anything else!
                         int nPosition = 0;
-                        string test = "";
+                        string sVariable = "";
                         for (; (lnkIcon[nPosition] != '%'); nPosition++) { }
-                        test += lnkIcon[nPosition];
+                        sVariable += lnkIcon[nPosition];
                         nPosition++;
                         for (; (lnkIcon[nPosition] != '%'); nPosition++)
                         {
-                            test += lnkIcon[nPosition];
+                            sVariable += lnkIcon[nPosition];
                         }
-                        test += '%';
-                        lnkIcon = lnkIcon.ToUpper().Replace(test.ToUpper(), System.Environment.ExpandEnvironmentVariables(test.ToUpper()));
+                        sVariable += '%';
+                        lnkIcon = lnkIcon.ToUpper().Replace(sVariable.ToUpper(), System.Environment.ExpandEnvironmentVariables(sVariable.ToUpper()));
                     }
                     // An empty icon path falls back to the shortcut itself.
                     if (lnkIcon == "")
@@ -809,18 +809,16 @@ namespace CSMenu
                     //Fixes all ICONS and arrows, to recalculte into columns
                     for (int i = 0; i < lblFolders.Length; i++)
                     {
-                        int TimesPrevColumDevby;
-                        TimesPrevColumDevby = (lblFolders[i].Left / nCorrectWidth);
-                        imgFolder[i].Left = TimesPrevColumDevby * (nNewBigWidth + 30);
-                        lblFolders[i].Left = TimesPrevColumDevby * (nNewBigWidth + 30) + imgFolder[i].Width;
+                        int nColumn = lblFolders[i].Left / nCorrectWidth;
+                        imgFolder[i].Left = nColumn * (nNewBigWidth + 30);
+                        lblFolders[i].Left = nColumn * (nNewBigWidth + 30) + imgFolder[i].Width;
                         imgArrowsByFolders[i].Left = lblFolders[i].Left + lblFolders[i].Width - imgArrowsByFolders[i].Width - 4;
                     }
                     for (int i = 0; i < lblItems.Length; i++)
                     {
-                        int TimesPrevColumDevby;
-                        TimesPrevColumDevby = (lblItems[i].Left / nCorrectWidth);
-                        imgItems[i].Left = TimesPrevColumDevby * (nNewBigWidth + 30);
-                        lblItems[i].Left = TimesPrevColumDevby * (nNewBigWidth + 30) + imgItems[i].Width;
+                        int nColumn = lblItems[i].Left / nCorrectWidth;
+                        imgItems[i].Left = nColumn * (nNewBigWidth + 30);
+                        lblItems[i].Left = nColumn * (nNewBigWidth + 30) + imgItems[i].Width;
                     }
                 }
             }
