@@ -104,14 +104,14 @@ namespace CSMenu_IconIndexer
             // Slot n matches files[n]. IndexFolders pairs these icons with its own GetFiles call,
             // so both calls must list the same files in the same order.
             Icon[] toRender = new Icon[files.Length];
-            IconExtractor IconExtractor = new IconExtractor();
+            IconExtractor iconExtractor = new IconExtractor();
             for (int n = 0; n < files.Length; n++)
             {
                 string fLocation = GetRealLocationOfLNK(files[n].FullName);
                 if (fLocation.ToUpper().EndsWith("DLL"))
-                    toRender[n] = IconExtractor.ExtractFromDLL(fLocation, iconIndex);
+                    toRender[n] = iconExtractor.ExtractFromDLL(fLocation, iconIndex);
                 else
-                    toRender[n] = (IconExtractor.Extract(GetRealLocationOfLNK(files[n].FullName), IconSize.Small));
+                    toRender[n] = iconExtractor.Extract(GetRealLocationOfLNK(files[n].FullName), IconSize.Small);
             }
             return toRender;
         }
@@ -240,11 +240,11 @@ namespace CSMenu_IconIndexer
         /// </summary>
         void GetLocalName (string fileName)
         {
-            string westring = LocalizationString.ReturnLocalizedFileName(fileName);
+            string sLocalName = LocalizationString.ReturnLocalizedFileName(fileName);
 
-            if (westring != "")
+            if (sLocalName != "")
             {
-                sLocalString += westring+"|";
+                sLocalString += sLocalName+"|";
                 sNormalString += fileName.Replace(Path.DirectorySeparatorChar + "LocalizedResourceName","")+"|";
             }
         }

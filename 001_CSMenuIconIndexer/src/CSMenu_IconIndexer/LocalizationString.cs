@@ -33,8 +33,7 @@ namespace CSMenu_IconIndexer
             }
             string sPath = "";
             string sFileName="";
-            int nIndex;
-            for (nIndex = sFullFileName.Length - 1; nIndex >= 0; nIndex--)
+            for (int nIndex = sFullFileName.Length - 1; nIndex >= 0; nIndex--)
             {
                 if (sFullFileName[nIndex] == System.IO.Path.DirectorySeparatorChar)
                     break;
@@ -85,15 +84,15 @@ namespace CSMenu_IconIndexer
             }
 
             // LoadString truncates strings longer than this buffer.
-            int expand = 255;
+            int bufferSize = 255;
 
             // Loaded as a data file only to read string resources from it.
             IntPtr lib = LoadLibraryEx(result[0], IntPtr.Zero, LOAD_LIBRARY_AS_DATAFILE);
             // A zero handle would make LoadString read this program's own strings.
             if (lib == IntPtr.Zero)
                 return "";
-            StringBuilder sb = new StringBuilder(expand);
-            LoadString(lib,Convert.ToInt32(result[1]), sb, expand);
+            StringBuilder sb = new StringBuilder(bufferSize);
+            LoadString(lib,Convert.ToInt32(result[1]), sb, bufferSize);
             FreeLibrary(lib);
             string sReturned = sb.ToString();
 

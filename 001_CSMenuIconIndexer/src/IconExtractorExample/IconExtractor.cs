@@ -60,14 +60,13 @@ namespace IconExtractorExample
         {
             try
             {
-                IntPtr largeIcon;
                 SHFILEINFO info = new SHFILEINFO();
                 // The return value is ignored. Success is judged only by whether FromHandle
                 // accepts info.hIcon, and a zero handle throws and takes the fallback.
                 if (Size == IconSize.Large)
-                    largeIcon = SHGetFileInfo(File, 0, ref info, (uint)Marshal.SizeOf(info), SHGFI_ICON);
+                    SHGetFileInfo(File, 0, ref info, (uint)Marshal.SizeOf(info), SHGFI_ICON);
                 else
-                    largeIcon = SHGetFileInfo(File, 0, ref info, (uint)Marshal.SizeOf(info), SHGFI_ICON | SHGFI_SMALLICON);
+                    SHGetFileInfo(File, 0, ref info, (uint)Marshal.SizeOf(info), SHGFI_ICON | SHGFI_SMALLICON);
                 // FromHandle does not own the handle, so the icon is copied and the handle freed.
                 Icon myIcon = (Icon)Icon.FromHandle(info.hIcon).Clone();
                 DestroyIcon(info.hIcon);
