@@ -446,7 +446,7 @@ namespace CSMenu
                         else
                         {
                             //NORMAL
-                            imgItems[i].Image = iconExtractor.Extract(GetRealLocationOfLNK(fileList[i]), IconExtractorExample.IconSize.Small).ToBitmap();
+                            imgItems[i].Image = iconExtractor.Extract(sRealLocation, IconExtractorExample.IconSize.Small).ToBitmap();
                         }
                     }
                     // Extracted icons are written to graphics\cached_icons so later menus load the

@@ -111,7 +111,7 @@ namespace CSMenu_IconIndexer
                 if (fLocation.ToUpper().EndsWith("DLL"))
                     toRender[n] = iconExtractor.ExtractFromDLL(fLocation, iconIndex);
                 else
-                    toRender[n] = iconExtractor.Extract(GetRealLocationOfLNK(files[n].FullName), IconSize.Small);
+                    toRender[n] = iconExtractor.Extract(fLocation, IconSize.Small);
             }
             return toRender;
         }
