@@ -58,6 +58,7 @@ namespace CSMenu
             if (disposing && components != null)
             {
                 components.Dispose();
+                notifyIcon1.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -199,11 +199,11 @@ namespace CSMenu.Tests
                 Form1 menu = Ui.Summoned<Form1>();
                 Assert.True(Ui.ClosingMessageBoxes(() => Ui.Raise(menu.Controls["pictureBox1"], "Click")));
                 Ui.Call(menu, "notifyIcon1_MouseDoubleClick", null, null);
+                bool iconDisposed = false;
+                ((NotifyIcon)Ui.Field(menu, "notifyIcon1")).Disposed += (s, e) => iconDisposed = true;
                 Ui.Call(menu, "notifyIcon1_Click", null, EventArgs.Empty);
                 Assert.True(menu.IsDisposed);
-                // Mono's NotifyIcon does not join the form's container, so the form's Dispose
-                // misses it; with a balloon shown, its finalizer would fail once the display is gone.
-                ((NotifyIcon)Ui.Field(menu, "notifyIcon1")).Dispose();
+                Assert.True(iconDisposed);
                 // A click on the balloon while the menu waits for a summon: the wait left behind
                 // must not keep the program running.
                 Form1 waiting = new Form1();
