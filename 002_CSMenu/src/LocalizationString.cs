@@ -60,9 +60,10 @@ namespace CSMenu
                 }
             }
             tr.Close();
-            if (!sLine.Remove(0, sFileName_Just_FileName.Length + 1).StartsWith("@"))
+            string sValue = sLine.Remove(0, sFileName_Just_FileName.Length + 1);
+            if (!sValue.StartsWith("@"))
             {
-                return sLine.Remove(0, sFileName_Just_FileName.Length + 1);
+                return sValue;
             }
             // The 2 removed characters are "=" and the "@" that comes after the key.
             sLine = sLine.Remove(0, sFileName_Just_FileName.Length + 2);

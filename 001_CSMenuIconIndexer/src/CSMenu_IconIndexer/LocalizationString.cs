@@ -61,8 +61,9 @@ namespace CSMenu_IconIndexer
             }
             tr.Close();
             // A value without "@" is the localized name itself, as in "a.lnk=Editor".
-            if (!sLine.Remove(0, sFileName.Length + 1).StartsWith("@"))
-                return sLine.Remove(0, sFileName.Length + 1);
+            string sValue = sLine.Remove(0, sFileName.Length + 1);
+            if (!sValue.StartsWith("@"))
+                return sValue;
             // Drops the name plus "=@", so "a.lnk=@x.dll,-21" leaves "x.dll,-21", and the id
             // becomes 21.
             sLine = sLine.Remove(0, sFileName.Length + 2);
